@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using BrariVan.Deployment.Common;
 using BrariVan.Deployment.Database.BOM;
+using Index = BrariVan.Deployment.Database.BOM.Index;
 
 namespace BrariVan.Deployment.Database.Design
 {

@@ -14,6 +14,7 @@ using BrariVan.Deployment.Common;
 using BrariVan.Deployment.Database.BOM;
 using BrariVan.Utility.Common;
 using Stopwatch = BrariVan.Utility.Common.Stopwatch;
+using Logging = BrariVan.Utility.Common.Logging;
 
 namespace BrariVan.Deployment.Database.Design
 {
@@ -117,8 +118,8 @@ namespace BrariVan.Deployment.Database.Design
         public override DataModel CreateDataModel(DatabaseConnectionInfo databaseConnectionInfo, ProductVersionInfo productVersionInfo)
         {
             Stopwatch ls = Logging.Log.TraceIn("Starting DataModel Creation");
-            DatabaseSource dbSource = new DatabaseSource();//Where'd you get this model from
-            DataModel dataModel = new DataModel();//Our collection item to return
+            DatabaseSource dbSource = new DatabaseSource() { Name = databaseConnectionInfo.DatabaseName, TargetDBMS = databaseConnectionInfo.TargetDBMS };//Where'd you get this model from
+            DataModel dataModel = new DataModel(dbSource);//Our collection item to return
             try
             {
                 Logging.Log.Info("Creating the SMO Server");

@@ -3,6 +3,7 @@ using BrariVan.Deployment.Database.BOM;
 using BrariVan.Deployment.Common;
 using BrariVan.Deployment;
 using BrariVan.Framework.ErrorHandling;
+using Index = BrariVan.Deployment.Database.BOM.Index;
 
 namespace BrariVan.Deployment.Database.Design
 {
