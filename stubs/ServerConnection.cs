@@ -9,7 +9,7 @@ namespace Microsoft.SqlServer.Management.Common
     {
         private SqlConnection _connection;
         private int _lockTimeout = -1;
-        private int _pooledConnectionLifetime;
+        private int _pooledConnectionLifetime = 0;
         private int _statementTimeout = 600;
 
         public ServerConnection()
@@ -29,19 +29,16 @@ namespace Microsoft.SqlServer.Management.Common
         public int LockTimeout
         {
             get { return _lockTimeout; }
-            set { _lockTimeout = value; }
         }
 
         public int PooledConnectionLifetime
         {
             get { return _pooledConnectionLifetime; }
-            set { _pooledConnectionLifetime = value; }
         }
 
         public int StatementTimeout
         {
             get { return _statementTimeout; }
-            set { _statementTimeout = value; }
         }
     }
 }

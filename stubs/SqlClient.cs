@@ -51,7 +51,7 @@ namespace System.Data.SqlClient
         /// <summary>
         /// The catalog file of the connection's database.
         /// </summary>
-        public string CatalogFileName
+        private string CatalogFileName
         {
             get { return Path.Combine(DataSource, Database + ".xml"); }
         }

@@ -49,13 +49,11 @@ namespace Microsoft.SqlServer.Management.Smo
         public int QueryWait
         {
             get { return _queryWait; }
-            set { _queryWait = value; }
         }
 
         public int RemoteQueryTimeout
         {
             get { return _remoteQueryTimeout; }
-            set { _remoteQueryTimeout = value; }
         }
     }
 
