@@ -35,9 +35,9 @@ namespace BrariVan.Deployment.Database.Design
         public DataModel ReadDataModel(string fileName)
         {
             var serializer = new XmlSerializer(typeof(DataModel));
-            // The reader is closed only when Deserialize succeeds; on malformed XML the exception
-            // propagates and the file handle is left to the finalizer.
-            TextReader reader = new StreamReader(fileName);
+            // The reader is closed when Deserialize succeeds, and disposed when its exception
+            // propagates on malformed XML.
+            using TextReader reader = new StreamReader(fileName);
             DataModel dataModel = (DataModel)serializer.Deserialize(reader);
             reader.Close();
 
@@ -54,7 +54,7 @@ namespace BrariVan.Deployment.Database.Design
             try
             {
                 var serializer = new XmlSerializer(typeof(DataModel));
-                TextWriter writer = new StreamWriter(fileName);
+                using TextWriter writer = new StreamWriter(fileName);
                 serializer.Serialize(writer, dataModel);
                 writer.Close();
             }

@@ -91,7 +91,7 @@ namespace BrariVan.Deployment.Database.Design
                         try
                         {
                             var serializer = new XmlSerializer(typeof(DatabaseConnectionInfo));
-                            TextReader reader = new StreamReader(databaseConnectionInfoFileName);
+                            using TextReader reader = new StreamReader(databaseConnectionInfoFileName);
                             // "as" yields null when the XML root is another type, and that null is
                             // passed on unchecked.
                             databaseConnectionInfo = serializer.Deserialize(reader) as DatabaseConnectionInfo;
@@ -106,7 +106,7 @@ namespace BrariVan.Deployment.Database.Design
                         try
                         {
                             var serializer = new XmlSerializer(typeof(ProductVersionInfo));
-                            TextReader reader = new StreamReader(productVersionInfoFileName);
+                            using TextReader reader = new StreamReader(productVersionInfoFileName);
                             productVersionInfo = serializer.Deserialize(reader) as ProductVersionInfo;
                         }
                         catch (Exception e)

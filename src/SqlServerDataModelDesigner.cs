@@ -370,11 +370,10 @@ namespace BrariVan.Deployment.Database.Design
                     try
                     {
                         Logging.Log.Debug("Processing Foreign key holder Name {0} References {1}.{2}.{3} FK ParentName={4}", sourceForeignKey.Name, sourceForeignKey.ReferencedTableSchema, sourceForeignKey.ReferencedTable, sourceForeignKey.ReferencedKey, sourceForeignKey.Parent.Name);
-                        // The referenced table is looked up in the referencing table's own schema
-                        // by name only, and ReferencedTableSchema is not used for the lookup. A
-                        // reference to a table that was not loaded, including one cut off by the
-                        // table cap, fails here.
-                        BrariVan.Deployment.Database.BOM.Table dbTable = sourceForeignKeyHolder.Schema.Tables[sourceForeignKey.ReferencedTable];
+                        // The referenced table is looked up in its own schema, ReferencedTableSchema,
+                        // which may differ from the referencing table's. A reference to a table
+                        // that was not loaded, including one cut off by the table cap, fails here.
+                        BrariVan.Deployment.Database.BOM.Table dbTable = dm.Schemas[sourceForeignKey.ReferencedTableSchema].Tables[sourceForeignKey.ReferencedTable];
                         BrariVan.Deployment.Database.BOM.ForeignKeyConstraint fk = sourceForeignKeyHolder.Table.AddForeignKey(dbTable, sourceForeignKey.ReferencedKey, sourceForeignKey.Name);
                         fk.IsEnabled = sourceForeignKey.IsEnabled;
                         fk.IsGenerated = true;
@@ -639,11 +638,11 @@ namespace BrariVan.Deployment.Database.Design
                 nullable = "NULL";
             }
             BrariVan.Deployment.Database.BOM.Column column = table.AddColumn(c.Name, c.DataType.Name, CastLength, CastPrecision, nullable);
-            // A non-empty Default is recorded together with the name of its default constraint, so
-            // such a column is assumed to have one.
-            if (c.Default != String.Empty)
+            // A default constraint is recorded with its value and name. A default object bound to
+            // the column (c.Default) has no default constraint and is not recorded.
+            if (c.DefaultConstraint != null)
             {
-                column.AddDefaultConstraint(c.Default.ToString(), c.DefaultConstraint.Name);
+                column.AddDefaultConstraint(c.DefaultConstraint.Text, c.DefaultConstraint.Name);
             }
         }
 #region Not a Load routine
@@ -685,15 +684,15 @@ namespace BrariVan.Deployment.Database.Design
                 }
             }
 
-            // A column without a default ends the line. Otherwise the constraint name and value
-            // are appended.
-            if (c.Default == String.Empty)
+            // A column without a default constraint ends the line. Otherwise the constraint name
+            // and value are appended.
+            if (c.DefaultConstraint == null)
             {
                 log.AppendLine();
             }
             else
             {
-                log.AppendLine(String.Format(" Default Name {0} Value <{1}>", c.DefaultConstraint.Name, c.Default.ToString()));
+                log.AppendLine(String.Format(" Default Name {0} Value <{1}>", c.DefaultConstraint.Name, c.DefaultConstraint.Text));
             }
             return;
         }

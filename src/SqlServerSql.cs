@@ -14,6 +14,11 @@ namespace BrariVan.Deployment.Database.Design
             get { return "ALTER COLUMN"; }
         }
     
+        public static string With
+        {
+            get { return "WITH"; }
+        }
+    
         public static string WithValues
         {
             get { return "WITH VALUES"; }

@@ -100,20 +100,20 @@ namespace BrariVan.Deployment.Database.Design
 
         public virtual SqlBuilder CreateLogin(User u)
         {
-            AppendSpace(SqlServerSql.Create).AppendSpace(SqlServerSql.Login).AppendSpace(u.Name);
+            AppendSpace(SqlServerSql.Create).AppendSpace(SqlServerSql.Login).AppendSpace(u.Name).AppendSpace(SqlServerSql.With);
             AppendSpace(SqlServerSql.Password).AppendSpace(SqlServerSql.EqualsSign).AppendQuotedString(u.Password);
 
             // Both optional clauses are skipped when null or empty, leaving a login with only a
-            // name and password.
+            // name and password; a comma comes before each one that is written.
             if (u.DefaultStorage != null && u.DefaultStorage != String.Empty)
             {
-                this.AppendLine();
+                this.AppendLine(SqlServerSql.Comma);
                 AppendSpace(SqlServerSql.DefaultDatabase).AppendSpace(SqlServerSql.EqualsSign).AppendQuotedString(u.DefaultStorage);
             }
 
             if (u.DefaultLanguage != null && u.DefaultLanguage != String.Empty)
             {
-                this.AppendLine();
+                this.AppendLine(SqlServerSql.Comma);
                 AppendSpace(SqlServerSql.DefaultLanguage).AppendSpace(SqlServerSql.EqualsSign).AppendQuotedString(u.DefaultLanguage);
             }
 

@@ -72,6 +72,10 @@ namespace BrariVan.Deployment.Database.Design.Tests
             Assert.Equal(SortOrder.Descending, order.Indexes[1].IndexColumns[1].SortOrder);
             Assert.StartsWith("CREATE TRIGGER", order.Triggers.Single().SqlText);
 
+            Table note = model.Schemas["dbo"].Tables["CustomerNote"];
+            Assert.Equal("BRARIVAN_APP", note.ForeignKeys.Single().ReferencesConstraint.SchemaName);
+            Assert.Null(note.Columns["Flagged"].DefaultConstraint);
+
             Assert.Equal("GetCustomerOrders", app.Procedures.Single().Name);
             Assert.Equal("CustomerOrderTotals", app.Views.Single().Name);
             Assert.Equal("OrderCount", model.Schemas["dbo"].Functions.Single().Name);

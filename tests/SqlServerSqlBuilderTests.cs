@@ -78,10 +78,10 @@ namespace BrariVan.Deployment.Database.Design.Tests
         public void Logins_AndStorage()
         {
             User user = new User("reader") { Password = "secret" };
-            Assert.Equal("CREATE LOGIN reader PASSWORD = 'secret'", _sql.CreateLogin(user).ToString());
+            Assert.Equal("CREATE LOGIN reader WITH PASSWORD = 'secret'", _sql.CreateLogin(user).ToString());
             user.DefaultStorage = "Sales";
             user.DefaultLanguage = "English";
-            Assert.Equal("CREATE LOGIN reader PASSWORD = 'secret'" + NL + "DEFAULT_DATABASE = 'Sales'" + NL + "DEFAULT_LANGUAGE = 'English'",
+            Assert.Equal("CREATE LOGIN reader WITH PASSWORD = 'secret'," + NL + "DEFAULT_DATABASE = 'Sales'," + NL + "DEFAULT_LANGUAGE = 'English'",
                 ((SqlServerSqlBuilder)_sql.Flush()).CreateLogin(user).ToString());
 
             DatabaseConnectionInfo connectionInfo = new DatabaseConnectionInfo() { DatabaseName = "Sales" };

@@ -133,7 +133,8 @@ namespace Microsoft.SqlServer.Management.Smo
     }
 
     /// <summary>
-    /// A column; its Default is String.Empty where it has none.
+    /// A column; its Default, the name of a default object bound to it, is String.Empty where it
+    /// has none, and its DefaultConstraint is null where it has none.
     /// </summary>
     public class Column : NamedObject
     {
@@ -197,7 +198,10 @@ namespace Microsoft.SqlServer.Management.Smo
         }
     }
 
-    public class DefaultConstraint : NamedObject
+    /// <summary>
+    /// A column's default constraint; its Text is the default value.
+    /// </summary>
+    public class DefaultConstraint : ScriptableObject
     {
     }
 
