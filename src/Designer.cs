@@ -98,7 +98,7 @@ namespace BrariVan.Deployment.Database.Design
                         }
                         catch (Exception e)
                         {
-                            Log.Error(e, "Invalid file or file contents for Database Connection Info, fileName '{0}'", args[3]);
+                            Log.Error(e, "Invalid file or file contents for Database Connection Info, fileName '{0}'", databaseConnectionInfoFileName);
                             throw new DeploymentException(e);
                         }
 
