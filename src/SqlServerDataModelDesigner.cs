@@ -267,9 +267,7 @@ namespace BrariVan.Deployment.Database.Design
                 //------------------------
                 //Permissions on table objects
                 //------------------------
-                Microsoft.SqlServer.Management.Smo.ObjectPermissionInfo[] permlist;
-                permlist = sourceTable.EnumObjectPermissions();
-                ProcessObjectPermissions(dm.Roles, dbTable, permlist);
+                ProcessObjectPermissions(dm.Roles, dbTable, sourceTable.EnumObjectPermissions());
                 //-----------------------------
                 //Indexes are items
                 //-----------------------------
