@@ -326,7 +326,7 @@ namespace BrariVan.Deployment.Database.Design
                     foreignKeyHolders.Add(new ForeignKeyHolder(schema, dbTable, sourceTable.ForeignKeys));
                 }
 
-                int triggeropt = 0;
+                int triggerCt = 0;
                 foreach (Microsoft.SqlServer.Management.Smo.Trigger sourceTrigger in sourceTable.Triggers)
                 {
                     //---
@@ -339,8 +339,8 @@ namespace BrariVan.Deployment.Database.Design
                     {
                         // Only triggers that pass the owner filter count toward the cap. The count
                         // restarts for each table.
-                        triggeropt++;
-                        if (triggeropt > maxWalkCt)
+                        triggerCt++;
+                        if (triggerCt > maxWalkCt)
                         { Logging.Log.Info("**** Truncated List"); break; }
                         StringBuilder script = new StringBuilder();
                         if (_punchCode)
