@@ -345,9 +345,7 @@ namespace BrariVan.Deployment.Database.Design
                         StringBuilder script = new StringBuilder();
                         if (_punchCode)
                         {
-                            StringCollection tsc;
-                            tsc = sourceTrigger.Script(smoScriptingOptions);
-                            foreach (string t in tsc)
+                            foreach (string t in sourceTrigger.Script(smoScriptingOptions))
                             {
                                 script.AppendLine(t);
                             }
@@ -417,9 +415,7 @@ namespace BrariVan.Deployment.Database.Design
                     StringBuilder script = new StringBuilder();
                     if (_punchCode)
                     {
-                        StringCollection sc;
-                        sc = sourceProc.Script(smoScriptingOptions);
-                        foreach (string i in sc)
+                        foreach (string i in sourceProc.Script(smoScriptingOptions))
                         {
                             script.AppendLine(i);
                         }
@@ -458,9 +454,7 @@ namespace BrariVan.Deployment.Database.Design
                         {
                             if (_punchCode)
                             {
-                                StringCollection sc;
-                                sc = sourceView.Script(smoScriptingOptions);
-                                foreach (string i in sc)
+                                foreach (string i in sourceView.Script(smoScriptingOptions))
                                 {
                                     script.AppendLine(i);
                                 }
@@ -508,9 +502,7 @@ namespace BrariVan.Deployment.Database.Design
                         StringBuilder script = new StringBuilder();
                         if (_punchCode)
                         {
-                            StringCollection sc;
-                            sc = sourceFunction.Script(smoScriptingOptions);
-                            foreach (string i in sc)
+                            foreach (string i in sourceFunction.Script(smoScriptingOptions))
                             {
                                 script.AppendLine(i);
                             }
